@@ -1,0 +1,17 @@
+namespace Dorbetia.DrasaLio.Models.Messages
+{
+	using MvvmCross.Plugin.Messenger;
+
+	/// <summary>
+	/// Messenger message reporting whether the configured SmartPix path was found invalid.
+	/// </summary>
+	public class cSmartPixPathNotValidMessage : MvxMessage
+	{
+		public bool ErrorAppeared { get; set; }
+
+		public cSmartPixPathNotValidMessage(object sender, bool poErrorAppeared) : base(sender)
+		{
+			ErrorAppeared = poErrorAppeared;
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using MvvmCross;
+using MvvmCross.IoC;
+using MvvmCross.Localization;
+using MvvmCross.Plugin.Messenger;
+using MvvmCross.Plugin.ResxLocalization;
+using MvvmCross.ViewModels;
+using Dorbetia.DrasaLio.Models;
+using Dorbetia.DrasaLio.Services;
+using Dorbetia.DrasaLio.Services.Implementation;
+using System.Reflection;
+
+namespace Dorbetia.DrasaLio.UI.Core
+{
+    public class App : MvxApplication
+    {
+        public override void Initialize()
+        {
+            MvxResxTextProvider oXRestXTextProvider = new MvxResxTextProvider(Localization.DrasaLioTranslation.ResourceManager);
+            Mvx.IoCProvider.RegisterSingleton<IMvxTextProvider>(oXRestXTextProvider);
+
+            // cDrasaLio is registered by hand because the scan below only picks up types whose
+            // names end in "Service".
+            Mvx.IoCProvider.RegisterSingleton<IDrasaLio>(new DrasaLio.Services.Implementation.cDrasaLio());
+
+            var oImplementaionAssembly = typeof(cSettingsService).Assembly;
+            // Every type in the implementation assembly ending in "Service" is bound to all of its
+            // interfaces and created on first resolve.
+            CreatableTypes(oImplementaionAssembly)
+                .EndingWith("Service")
+                .AsInterfaces()
+                .RegisterAsLazySingleton();
+
+            Mvx.IoCProvider.RegisterSingleton<ILocalizationService>(new Localization.cLocalizationService());
+
+            RegisterAppStart<ViewModel.cMainViewModel>();
+        }
+    }
+}
