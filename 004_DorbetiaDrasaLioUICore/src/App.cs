@@ -32,6 +32,9 @@ namespace Dorbetia.DrasaLio.UI.Core
 
             Mvx.IoCProvider.RegisterSingleton<ILocalizationService>(new Localization.cLocalizationService());
 
+            // The stored language is applied once at start, after the platform services are registered.
+            Mvx.IoCProvider.Resolve<ILocalizationService>().ApplyLanguage(Mvx.IoCProvider.Resolve<ISettingsService>().GetSettingsFromStorage().UserLanguage);
+
             RegisterAppStart<ViewModel.cMainViewModel>();
         }
     }

@@ -169,7 +169,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 		private const String MESSAGE_ERROR = "String Error";
 
-		private cLoggingMessages.eStatusField mePenErrorMessage = cLoggingMessages.eStatusField.NoError;
+		private cLoggingMessages.eStatusField mePenErrorMessage = cLoggingMessages.eStatusField.ST_OK;
         private eInsulinUsageType loInsulintype;
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 			miAmountOfReadOutDataPackets = 0;
 			miAmountInvalidDataPackets = 0;
-			mePenErrorMessage = cLoggingMessages.eStatusField.NoError;
+			mePenErrorMessage = cLoggingMessages.eStatusField.ST_OK;
 
 			for (int liCount = 0; liCount < miAmountDatasets; liCount++)
 			{
@@ -482,7 +482,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             if (moPenData != null && mtPenSerialNumber != null)
             {
-                loInsulintype = moStorageService.GetLastInsulintype(mtPenSerialNumber, moSettingsService.GetSettingsFromStorage().SmartPixLocation);
+                loInsulintype = cInsulinUsageTypeExtension.AsInsulinTypeEnum(moStorageService.GetLastInsulintype(mtPenSerialNumber, moSettingsService.GetSettingsFromStorage().SmartPixLocation));
                 var loResult = await moDialogService.GetInsulinTypeUsage(mtPenSerialNumber, loInsulintype, moRecordDatas.Count, mePenErrorMessage).ConfigureAwait(false);
 
 				moPenData.LoInsulintype = loResult.Item2;

@@ -31,7 +31,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         }
 
 
-        public cPenData(String ptModel, String ptFirmwareVersion, String ptSerialNumber, Int32 piLastIndex, DateTime pdtLastReadOutTimestamp, eInsulinUsageType poInsulintype = eInsulinUsageType.Unknown)
+        public cPenData(String ptModel, String ptFirmwareVersion, String ptSerialNumber, Int32 piLastIndex, DateTime pdtLastReadOutTimestamp, eInsulinUsageType poInsulintype = eInsulinUsageType.NotSet)
         {
             ltModel = ptModel;
             ltFirmwareVersion = ptFirmwareVersion;

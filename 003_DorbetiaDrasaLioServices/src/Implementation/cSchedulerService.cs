@@ -178,7 +178,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                         }
                         else if (mcolDrasaLioData == null && !Cancel)
                         {
-                            cErrorOccuredMessage loErrorOccuredMessage = new cErrorOccuredMessage(this, cErrorOccuredMessage.eErrorType.readout);
+                            cErrorOccuredMessage loErrorOccuredMessage = new cErrorOccuredMessage(this, cErrorOccuredMessage.eErrorType.PenReadingError);
                             moMessenger.Publish(loErrorOccuredMessage);
                         }
                         else if(Cancel)

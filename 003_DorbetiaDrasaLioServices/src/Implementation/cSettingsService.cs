@@ -146,7 +146,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             moLoggingService.LogInfo("New User-Settings saved");
             // BooleanEventArgs carries the save result to subscribers.
-            SettingsSaved?.Invoke(this, new DrasaLioEventArgs.BooleanEventArgs() { Value = lbAsyncLocalSaveSuccessful });
+            SettingsSaved?.Invoke(this, new Models.DrasaLioEventArgs.BooleanEventArgs() { Value = lbAsyncLocalSaveSuccessful });
             return lbAsyncLocalSaveSuccessful;
         }
 

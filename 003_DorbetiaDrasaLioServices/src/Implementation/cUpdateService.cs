@@ -211,10 +211,10 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         {
             if (lcOperator == '<')
             {
-                if (SemVersion.Compare(loFirstVer, loCurrentVersion) == -1)
+                if (SemVersion.CompareSortOrder(loFirstVer, loCurrentVersion) == -1)
                 {
-                    if ((SemVersion.Compare(loCurrentVersion, loSecondVer) == 0 && (mbEqualFlag)) ||
-                        SemVersion.Compare(loCurrentVersion, loSecondVer) == -1)
+                    if ((SemVersion.CompareSortOrder(loCurrentVersion, loSecondVer) == 0 && (mbEqualFlag)) ||
+                        SemVersion.CompareSortOrder(loCurrentVersion, loSecondVer) == -1)
                     {
                         return true;
                     }
@@ -225,10 +225,10 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             {
                 if (lcOperator == '>')
                 {
-                    if (SemVersion.Compare(loSecondVer, loCurrentVersion) == -1)
+                    if (SemVersion.CompareSortOrder(loSecondVer, loCurrentVersion) == -1)
                     {
-                        if ((SemVersion.Compare(loCurrentVersion, loFirstVer) == 0 && (mbEqualFlag)) ||
-                            SemVersion.Compare(loCurrentVersion, loFirstVer) == -1)
+                        if ((SemVersion.CompareSortOrder(loCurrentVersion, loFirstVer) == 0 && (mbEqualFlag)) ||
+                            SemVersion.CompareSortOrder(loCurrentVersion, loFirstVer) == -1)
                         {
                             return true;
                         }
@@ -253,11 +253,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             //Test for correct versioning
             try
             {
-                SemVersion myVers = SemVersion.Parse(ptLocalVersion, false);
+                SemVersion myVers = SemVersion.Parse(ptLocalVersion, SemVersionStyles.Any);
 
-                if (SemVersion.TryParse(ptFoundVersion, out SemVersion cloudVersion, false))
+                if (SemVersion.TryParse(ptFoundVersion, SemVersionStyles.Any, out SemVersion cloudVersion))
                 {
-                    int miResult = SemVersion.Compare(cloudVersion, myVers);
+                    int miResult = SemVersion.CompareSortOrder(cloudVersion, myVers);
                     return miResult;
                 }
 
@@ -298,7 +298,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                         sentence[i] = "0.0.0";
                     }
 
-                    if (!SemVersion.TryParse(sentence[i], out reducedCloudVersion[i], false))
+                    if (!SemVersion.TryParse(sentence[i], SemVersionStyles.Any, out reducedCloudVersion[i]))
                     {
                         return -1;
                     }

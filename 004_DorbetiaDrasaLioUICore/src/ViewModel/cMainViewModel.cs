@@ -5,6 +5,7 @@ using MvvmCross.Navigation;
 using MvvmCross.Navigation.EventArguments;
 using MvvmCross.Plugin.Messenger;
 using Dorbetia.DrasaLio.Models;
+using Dorbetia.DrasaLio.Models.DrasaLioEventArgs;
 using Dorbetia.DrasaLio.Models.Messages;
 using Dorbetia.DrasaLio.Services;
 using Dorbetia.DrasaLio.Services.Implementation;
@@ -22,8 +23,8 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
     public class cMainViewModel : cDrasaLioViewBaseViewModel
     {
         /// <summary>
-        /// This flag is static and private, so only this class changes it. Once cleared, it is
-        /// never set back to true here, so settings stay locked for the rest of the process.
+        /// This flag is static and private, so only this class changes it. It is cleared while the
+        /// settings are unsaved or the SmartPix path is invalid, and set back once both checks pass.
         /// </summary>
         private static bool IS_NAVIGATION_FROM_SETTINGS_POSSIBLE = true;
 
@@ -220,9 +221,9 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         }
 
         /// <summary>
-        /// While locked, every navigation away from settings is cancelled, even when saved settings
-        /// now pass. The checks only choose which message to show, and none is shown when both
-        /// pass.
+        /// While locked, every navigation away from settings is cancelled; only a save that passes
+        /// both checks lifts the lock. The checks only choose which message to show, and none is
+        /// shown when both pass.
         /// </summary>
         private void MoMvxNavigationService_BeforeNavigate(object poSender, IMvxNavigateEventArgs poEventArguemnts)
         {
@@ -273,14 +274,81 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         }
 
         /// <summary>
-        /// Detaches the navigation handlers and all five messenger subscriptions so this instance
-        /// stops receiving events.
+        /// Starts the program's work once the main view and its content control exist. Messages
+        /// are delivered on the main thread, since the scheduler publishes from pool threads and
+        /// the handlers navigate and open dialogs.
+        /// </summary>
+        public override void ViewAppeared()
+        {
+            base.ViewAppeared();
+            moConnectionStateChangedMessageToken = moMvxMessanger.SubscribeOnMainThread<cConnectionStateChangedMessage>(OnConnectionStateChanged);
+            moErrorOccuredMessageToken = moMvxMessanger.SubscribeOnMainThread<cErrorOccuredMessage>(OnErrorOccured);
+            moTransferCompleteMessageToken = moMvxMessanger.SubscribeOnMainThread<cTransferCompleteMessage>(OnTransferComplete);
+            moSmartPixPathNotValidMessageToken = moMvxMessanger.SubscribeOnMainThread<cSmartPixPathNotValidMessage>(OnInvalidSmartPixPath);
+            moUpdateAvailableMessageToken = moMvxMessanger.SubscribeOnMainThread<cUpdateAvailableMessage>(OnUpdateCheck);
+            moMvxNavigationService.AfterNavigate += MoMvxNavigationService_AfterNavigate;
+            moMvxNavigationService.BeforeNavigate += MoMvxNavigationService_BeforeNavigate;
+            moSettingsService.SettingsSaved += MoSettingsService_SettingsSaved;
+
+            if (AreSettingsValid())
+            {
+                StartWork();
+            }
+            else
+            {
+                CheckSettingsOrSmartPixMissing();
+            }
+
+            // Off the UI thread, since the check downloads the update info; silent when there is none.
+            moDebugTask = Task.Run(() => CheckForUpdates(false));
+        }
+
+        /// <summary>
+        /// True when the stored settings were saved by the user and hold a valid SmartPix path.
+        /// </summary>
+        private bool AreSettingsValid()
+        {
+            cSettings oSettings = moSettingsService.GetSettingsFromStorage();
+            mbValidSmartPixPath = moOperatingSystemService.CheckForValidSmartPixPath(oSettings.SmartPixLocation);
+            return oSettings.IsSavedByUser && mbValidSmartPixPath;
+        }
+
+        /// <summary>
+        /// Lifts the settings lock, shows the status view and starts the scheduler unless its loop
+        /// already runs.
+        /// </summary>
+        private void StartWork()
+        {
+            IS_NAVIGATION_FROM_SETTINGS_POSSIBLE = true;
+            moMvxNavigationService.Navigate<cStatusViewModel>();
+            if (!moSchedulerService.Run)
+            {
+                moSchedulerService.StartService();
+            }
+        }
+
+        /// <summary>
+        /// Finishes the setup: while locked, a successful save that now passes both checks starts
+        /// the work.
+        /// </summary>
+        private void MoSettingsService_SettingsSaved(object poSender, EventArgs poEventArgs)
+        {
+            if (!IS_NAVIGATION_FROM_SETTINGS_POSSIBLE && poEventArgs is BooleanEventArgs oSaveResult && oSaveResult.Value && AreSettingsValid())
+            {
+                StartWork();
+            }
+        }
+
+        /// <summary>
+        /// Detaches the navigation handlers, the settings handler and all five messenger
+        /// subscriptions so this instance stops receiving events.
         /// </summary>
         public override void ViewDisappeared()
         {
             base.ViewDisappeared();
             moMvxNavigationService.AfterNavigate -= MoMvxNavigationService_AfterNavigate;
             moMvxNavigationService.BeforeNavigate -= MoMvxNavigationService_BeforeNavigate;
+            moSettingsService.SettingsSaved -= MoSettingsService_SettingsSaved;
 
             moMvxMessanger.Unsubscribe<cConnectionStateChangedMessage>(moConnectionStateChangedMessageToken);
             moMvxMessanger.Unsubscribe<cErrorOccuredMessage>(moErrorOccuredMessageToken);
