@@ -14,12 +14,12 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 		#region mdicAllInsulinTypes
 		/// <summary>
 		/// Keys are the display texts shown in the combo box, and the empty key gives a blank entry
-		/// for Undefined. If two translations are equal, the initializer throws on the duplicate
+		/// for NotSet. If two translations are equal, the initializer throws on the duplicate
 		/// key.
 		/// </summary>
 		private readonly Dictionary<string, eInsulinUsageType> mdicAllInsulinTypes = new Dictionary<string, eInsulinUsageType>
 			{
-				{ "", eInsulinUsageType.Undefined },
+				{ "", eInsulinUsageType.NotSet },
 				{DrasaLioTranslation.UI_Bolus, eInsulinUsageType.Bolus},
 				{DrasaLioTranslation.UI_Basal, eInsulinUsageType.Basal},
 				{DrasaLioTranslation.UI_Other, eInsulinUsageType.Other}
@@ -73,7 +73,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 		/// </summary>
 		public static readonly DependencyProperty SelectedInsulinUsageTypeProperty =
 			DependencyProperty.Register("SelectedInsulinUsageType", typeof(KeyValuePair<string, eInsulinUsageType>), typeof(TransferringData),
-				new PropertyMetadata(new KeyValuePair<string, eInsulinUsageType>("", eInsulinUsageType.Undefined)));
+				new PropertyMetadata(new KeyValuePair<string, eInsulinUsageType>("", eInsulinUsageType.NotSet)));
 
 		/// <summary>
 		/// Gets or sets the SelectedInsulinUsageType property.
