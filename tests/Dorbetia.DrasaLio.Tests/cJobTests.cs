@@ -227,6 +227,7 @@ namespace Dorbetia.DrasaLio.Tests
 		[Fact]
 		public void J9_StoredLanguageIsAppliedAtStart()
 		{
+			new cLocalizationService().ApplyLanguage("en");
 			using var loProgram = new cProgram();
 			loProgram.Settings.UserLanguage = "de-DE";
 			loProgram.Start();
