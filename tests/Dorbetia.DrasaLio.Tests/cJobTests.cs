@@ -374,7 +374,7 @@ namespace Dorbetia.DrasaLio.Tests
 		}
 
 		[Fact]
-		public void ConnectionMessagesReachTheStatusViewOnlyWhenUnlocked()
+		public void PublishedConnectionStateReachesTheStatusViewModel()
 		{
 			using var loProgram = new cProgram();
 			loProgram.Pen.PadConnected = false;
