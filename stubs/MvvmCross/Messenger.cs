@@ -32,8 +32,6 @@ namespace MvvmCross.Plugin.Messenger
 
 	public interface IMvxMessenger
 	{
-		MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> poDeliveryAction) where TMessage : MvxMessage;
-
 		MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> poDeliveryAction) where TMessage : MvxMessage;
 
 		void Unsubscribe<TMessage>(MvxSubscriptionToken poToken) where TMessage : MvxMessage;
@@ -47,9 +45,6 @@ namespace MvvmCross.Plugin.Messenger
 	public class MvxMessengerHub : IMvxMessenger
 	{
 		private readonly Dictionary<Type, Dictionary<Guid, Action<object>>> mdicSubscriptions = new Dictionary<Type, Dictionary<Guid, Action<object>>>();
-
-		public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> poDeliveryAction) where TMessage : MvxMessage
-			=> Add(typeof(TMessage), poMessage => poDeliveryAction((TMessage)poMessage));
 
 		/// <summary>
 		/// Delivers through the main-thread dispatcher, or on the publisher's thread where none is
