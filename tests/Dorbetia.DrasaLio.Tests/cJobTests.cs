@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 using Dorbetia.DrasaLio.Models;
@@ -20,7 +22,8 @@ namespace Dorbetia.DrasaLio.Tests
 	/// </summary>
 	public class cJobTests
 	{
-		private static readonly byte[] PEN_LOG = cPenDouble.Stream("SN4711",
+		// The first record has a zero timestamp, so it is invalid and not dated.
+		private static readonly byte[] PEN_LOG = cPenDouble.Stream("SN4711", (0x10000, 2, 0),
 			(60, 9, 0), (3600, 4, (int)cLoggingMessages.eStatusField.ST_UNRECOVERABLE_ERR), (5400, 250, 0), (7200, 4, 0));
 
 		[Fact]
@@ -92,6 +95,9 @@ namespace Dorbetia.DrasaLio.Tests
 		[Fact]
 		public void J5_PenIsReadAndHandedToSmartPix()
 		{
+			CultureInfo loCulture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = (CultureInfo)loCulture.Clone();
+			CultureInfo.CurrentCulture.DateTimeFormat.TimeSeparator = ".";
 			using var loProgram = new cProgram();
 			loProgram.Pen.PenConnected = true;
 			loProgram.Pen.Data = PEN_LOG;
@@ -100,11 +106,12 @@ namespace Dorbetia.DrasaLio.Tests
 			cProgram.WaitFor(() => loScheduler.LocalLastReadOut != DateTime.MinValue);
 
 			Assert.Equal("SN4711 NotSet 2 ST_UNRECOVERABLE_ERR", loProgram.Dialog.InsulinDialog);
-			Assert.Equal("4/2", loProgram.Dialog.Transfer);
+			Assert.Equal("5/2", loProgram.Dialog.Transfer);
 			Assert.Equal(loProgram.PenDataXml, loProgram.Os.StartedFile);
 			string ltXml = File.ReadAllText(loProgram.PenDataXml);
 			Assert.Equal(2, ltXml.Split("<BG ").Length - 1);
 			Assert.Contains(@"Ins1=""4.5""", ltXml);
+			Assert.Equal(3, Regex.Matches(ltXml, @"Tm=""\d\d:\d\d""").Count);
 			string ltCrc = ltXml.Split(@"CRC=""")[1].Split('"')[0];
 			var loSmartPix = loProgram.Resolve<ISmartPixConnectionService>();
 			Assert.Equal(loSmartPix.CalculateCRCValue(ltXml.Replace($@"CRC=""{ltCrc}""", @"CRC=""""")), ltCrc);
@@ -112,10 +119,11 @@ namespace Dorbetia.DrasaLio.Tests
 			string ltPenFile = Path.Combine(loProgram.Os.SaveFolder, "SN4711.enc");
 			Assert.DoesNotContain("SN4711", File.ReadAllText(ltPenFile, Encoding.Latin1));
 			var loStorage = loProgram.Resolve<IStorageService>();
-			Assert.Equal(4, loStorage.GetLastReadoutIndexForSerialNumber("SN4711", loProgram.SmartPix));
+			Assert.Equal(5, loStorage.GetLastReadoutIndexForSerialNumber("SN4711", loProgram.SmartPix));
 			Assert.Equal((int)eInsulinUsageType.Bolus, loStorage.GetLastInsulintype("SN4711", loProgram.SmartPix));
 			Assert.InRange(loStorage.GetLastReadoutDateForSerialNumber("SN4711", loProgram.SmartPix), DateTime.Now.AddSeconds(-90), DateTime.Now.AddSeconds(-30));
 			Assert.Contains("Valid data retrieved from Pen: 2", loProgram.Log);
+			CultureInfo.CurrentCulture = loCulture;
 		}
 
 		[Fact]

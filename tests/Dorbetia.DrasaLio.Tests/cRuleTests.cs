@@ -33,6 +33,8 @@ namespace Dorbetia.DrasaLio.Tests
 			// CRC-16 with polynomial 0x1021, initial value 0xFFFF, reflected, no final XOR: the
 			// published check value of "123456789" is 0x6F91.
 			Assert.Equal("6F91", loSmartPix.CalculateCRCValue("123456789"));
+			// Taken over the code page 1252 bytes of the text: "ä" is the one byte 0xE4.
+			Assert.Equal("AEAD", loSmartPix.CalculateCRCValue("ä"));
 			Assert.Null(loSmartPix.CalculateCRCValue(""));
 		}
 

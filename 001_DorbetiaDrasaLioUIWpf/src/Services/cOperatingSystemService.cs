@@ -190,9 +190,9 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Services
 						var ltDiaryFolder = ltIni["General"]["DiaryFolder"];
 						// Accepts values starting with '/', with "\\" for a network share, or with
 						// a drive letter and colon. For example, "D:\Diaries" is kept, while
-						// "Diaries" falls back to the AppData folder.
+						// "Diaries" or a missing DiaryFolder key falls back to the AppData folder.
 						var ltRegex = new Regex(@"^([//]|[\\][\\]|[a-zA-Z][:])");
-						if (ltRegex.IsMatch(ltDiaryFolder))
+						if (ltDiaryFolder != null && ltRegex.IsMatch(ltDiaryFolder))
 						{
 							return ltDiaryFolder;
 						}

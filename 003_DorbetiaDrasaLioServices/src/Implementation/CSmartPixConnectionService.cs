@@ -50,7 +50,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                     tcFileLocation = lfolder + ACSPIX_FILENAME;
                 }
             }
-            catch (IOException loEx)
+            catch (Exception loEx)
             {
                 moLoggingService.LogException("Error while read smartpix datasavefolder path", loEx);
                 // Falls back to the local folder when the configured save path cannot be read or
@@ -64,7 +64,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 tmXWSetings.Encoding = Encoding.UTF8;
                 tmXWSetings.CheckCharacters = true;
 
-                XmlWriter tmXW = XmlWriter.Create(tcFileLocation, tmXWSetings);
+                using XmlWriter tmXW = XmlWriter.Create(tcFileLocation, tmXWSetings);
                 //--- Puplish to IMPORTMGR
                 string lcXSL = @"type=""text/xsl"" href=""ACSPIXMT.xsl""";
                 tmXW.WriteProcessingInstruction("xml-stylesheet", lcXSL);
@@ -82,7 +82,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 tmXW.WriteStartElement("DEVICE");//begin Device
                 tmXW.WriteAttributeString("CarbUnit", "g");
                 tmXW.WriteAttributeString("BGUnit", "mg/dl");
-                tmXW.WriteAttributeString("Tm", DateTime.Now.ToString("HH:mm"));
+                // The invariant culture keeps the colon, since in a format string ':' stands for the
+                // culture's time separator.
+                tmXW.WriteAttributeString("Tm", DateTime.Now.ToString("HH:mm", CultureInfo.InvariantCulture));
                 tmXW.WriteAttributeString("Dt", DateTime.Now.ToString("yyyy-MM-dd"));
                 tmXW.WriteAttributeString("ModelNum", poPenData.LtFirmwareVersion);
                 tmXW.WriteAttributeString("SN", poPenData.LtSerialNumber);
@@ -107,7 +109,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                     // The attribute name holds the insulin type number, for example "Ins2".
                     // Amounts use en-US format so the decimal separator is always a dot.
                     tmXW.WriteAttributeString("Ins" + ((int)poPenData.LoInsulintype).ToString(), lPenDT.Amount.ToString(new CultureInfo("en-US")));
-                    tmXW.WriteAttributeString("Tm", lPenDT.DtTS.ToString("HH:mm"));
+                    tmXW.WriteAttributeString("Tm", lPenDT.DtTS.ToString("HH:mm", CultureInfo.InvariantCulture));
                     tmXW.WriteAttributeString("Dt", lPenDT.DtTS.ToString("yyyy-MM-dd"));
                     tmXW.WriteAttributeString("Val", "---");
                     tmXW.WriteEndElement(); // end BG

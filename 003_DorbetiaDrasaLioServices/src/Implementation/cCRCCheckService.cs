@@ -24,8 +24,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 			// A null stream throws. An empty stream returns 0 rather than a CRC value.
 			if (ptSPXMLStream.Length > 0)
 			{
-				// The bytes, and so the CRC, depend on the platform's Encoding.Default.
-				byte[] lbyData = Encoding.Default.GetBytes (ptSPXMLStream);
+				// The CRC is taken over the code page 1252 bytes of the text, whatever the
+				// platform's default encoding is.
+				byte[] lbyData = Encoding.GetEncoding (1252).GetBytes (ptSPXMLStream);
                 return loCrc.CRC(lbyData, lbyData.Length);
             }
 			return 0;

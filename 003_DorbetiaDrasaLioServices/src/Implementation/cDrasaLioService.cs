@@ -34,7 +34,8 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         /// </summary>
         public Int32 DrasaLioDataReturnValue()
         {
-            // Reuses whatever the previous read left in the buffer, without resetting it.
+            // Reset before the read, since an earlier read may have shortened the buffer.
+            ltDataStream = new String('.', 20000);
             return moDrasaLio.ReadACR122ULogEntries(ref ltDataStream);
         }
 

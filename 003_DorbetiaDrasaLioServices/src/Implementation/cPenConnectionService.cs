@@ -268,6 +268,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 			miAmountOfReadOutDataPackets = 0;
 			miAmountInvalidDataPackets = 0;
 			mePenErrorMessage = cLoggingMessages.eStatusField.ST_OK;
+			mdtNewestReadoutDateTime = DateTime.MinValue;
 
 			for (int liCount = 0; liCount < miAmountDatasets; liCount++)
 			{
@@ -308,9 +309,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 						break;
 					}
 
-					// The newest time is set only when the first record is valid. Otherwise it
-					// keeps its previous value.
-					if (liCount == 0)
+					// Records come newest first, so the first dated record of this readout gives
+					// the newest time, even when undated records stand before it.
+					if (mdtNewestReadoutDateTime == DateTime.MinValue)
 					{
 						mdtNewestReadoutDateTime = mdtTS;
 					}

@@ -158,8 +158,17 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                         {
                             cPenData loPenData = moPenConnectionService.PenDataObject;
 
-                            // create new xml-file for SmartPix                              
-                            mtFileLocation = moSmartPixConnectionService.CreateXMLFile(mcolDrasaLioData, loPenData);
+                            // create new xml-file for SmartPix
+                            try
+                            {
+                                mtFileLocation = moSmartPixConnectionService.CreateXMLFile(mcolDrasaLioData, loPenData);
+                            }
+                            catch (Exception)
+                            {
+                                // CreateXMLFile has logged why the file could not be written, e.g. a
+                                // read-only PenData.xml. SmartPix is not started then.
+                                mtFileLocation = string.Empty;
+                            }
 
                             // start SmartPix application
                             if (mtFileLocation.Length > 0 && moSmartPixConnectionService.StartSmartPix(mtFileLocation))
@@ -283,7 +292,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                     File.Delete(mtFileLocation);
                 }
             }
-            catch (IOException loEx)
+            // Any failure is caught, e.g. a read-only file, denied access or no save path, since an
+            // exception here would end the scheduler loop.
+            catch (Exception loEx)
             {
                 moLoggingService.LogException("Error while deleting old files", loEx);
             }
