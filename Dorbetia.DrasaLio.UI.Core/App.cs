@@ -15,17 +15,17 @@ namespace Dorbetia.DrasaLio.UI.Core
     {
         public override void Initialize()
         {
-            MvxResxTextProvider oXRestXTextProvider = new MvxResxTextProvider(Localization.DrasaLioTranslation.ResourceManager);
-            Mvx.IoCProvider.RegisterSingleton<IMvxTextProvider>(oXRestXTextProvider);
+            MvxResxTextProvider oResxTextProvider = new MvxResxTextProvider(Localization.DrasaLioTranslation.ResourceManager);
+            Mvx.IoCProvider.RegisterSingleton<IMvxTextProvider>(oResxTextProvider);
 
             // cDrasaLio is registered by hand because the scan below only picks up types whose
             // names end in "Service".
             Mvx.IoCProvider.RegisterSingleton<IDrasaLio>(new DrasaLio.Services.Implementation.cDrasaLio());
 
-            var oImplementaionAssembly = typeof(cSettingsService).Assembly;
+            var oImplementationAssembly = typeof(cSettingsService).Assembly;
             // Every type in the implementation assembly ending in "Service" is bound to all of its
             // interfaces and created on first resolve.
-            CreatableTypes(oImplementaionAssembly)
+            CreatableTypes(oImplementationAssembly)
                 .EndingWith("Service")
                 .AsInterfaces()
                 .RegisterAsLazySingleton();

@@ -12,7 +12,7 @@ namespace Dorbetia.DrasaLio.UI.Core
             return parrProcessList is null || parrProcessList.Length <= 1;
         }
 
-        public static Process[] GetAllDrasaLioPcoresses()
+        public static Process[] GetAllDrasaLioProcesses()
         {
             string tCurrentApplicationName = Process.GetCurrentProcess().ProcessName;
             return Process.GetProcessesByName(tCurrentApplicationName);

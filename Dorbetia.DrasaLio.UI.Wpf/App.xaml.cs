@@ -18,7 +18,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf
 		protected override void OnStartup(StartupEventArgs poEventArgs)
 		{
 			// A second instance ends itself.
-			if (!cSingleInstance.IsSingleInstance(cSingleInstance.GetAllDrasaLioPcoresses()))
+			if (!cSingleInstance.IsSingleInstance(cSingleInstance.GetAllDrasaLioProcesses()))
 			{
 				cSingleInstance.KillProcess();
 			}

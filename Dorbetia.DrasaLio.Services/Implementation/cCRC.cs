@@ -30,14 +30,14 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             mbReverseData = true;
             mbReverseCRC = true;
             // The table depends on miPoly, so it has to be built after the fields above are set.
-            ClacCRCTable();
+            CalcCRCTable();
         }
 
 
         /// <summary>
         /// Calculation of the CRC-16 CCITT-CRC
         /// </summary>
-        public void ClacCRCTable()
+        public void CalcCRCTable()
         {
             // Each entry is the 16-bit CRC of the index shifted into the high byte. It is built
             // MSB-first and stays within 0..0xFFFF because bit 15 is masked off before every

@@ -490,26 +490,26 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             }
 
             //   DOMAIN NAME        //
-            string[] teilstring = poCertificate.Subject.Split(new char[] { ',' });
-            string CheckMyDomain = teilstring.FirstOrDefault(s => s.Contains("CN="));
+            string[] ltSubjectParts = poCertificate.Subject.Split(new char[] { ',' });
+            string ltCommonName = ltSubjectParts.FirstOrDefault(s => s.Contains("CN="));
 
-            if (CheckMyDomain == null)
+            if (ltCommonName == null)
             {
                 return false;
             }
 
-            string[] splitDomain = CheckMyDomain.Split(new char[] { '=' });
+            string[] splitDomain = ltCommonName.Split(new char[] { '=' });
 
             if (splitDomain.Length != 2 || splitDomain[0] != "CN")
             {
                 return false;
             }
 
-            string tDncName = cEncryptData.DecryptStringFromBytesAes(Convert.FromBase64String(moSettingsService.GetSettingsFromStorage().DNSName), 
+            string tDnsName = cEncryptData.DecryptStringFromBytesAes(Convert.FromBase64String(moSettingsService.GetSettingsFromStorage().DNSName), 
                                                                      cEncryptData.CreateKey32(ENCRYPT_NAME), 
                                                                      cEncryptData.CreateIV16(ENCRYPT_NAME));
 
-            if (splitDomain[1].Equals(tDncName, StringComparison.OrdinalIgnoreCase))
+            if (splitDomain[1].Equals(tDnsName, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

@@ -225,11 +225,11 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// both checks lifts the lock. The checks only choose which message to show, and none is
         /// shown when both pass.
         /// </summary>
-        private void MoMvxNavigationService_BeforeNavigate(object poSender, IMvxNavigateEventArgs poEventArguemnts)
+        private void MoMvxNavigationService_BeforeNavigate(object poSender, IMvxNavigateEventArgs poEventArguments)
         {
             if (CurrentView == eViews.Settings && !IS_NAVIGATION_FROM_SETTINGS_POSSIBLE)
             {
-                poEventArguemnts.Cancel = true;
+                poEventArguments.Cancel = true;
                 cSettings oSettings = moSettingsService.GetSettingsFromStorage();
                 if (!oSettings.IsSavedByUser)
                 {
@@ -436,9 +436,9 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
 
         private MvxCommand moMinimizeApplicationCommand;
 
-        public MvxCommand MinimizeApplicationCommand => moMinimizeApplicationCommand ?? (moMinimizeApplicationCommand = new MvxCommand(OnMinimizeApplicationCliced));
+        public MvxCommand MinimizeApplicationCommand => moMinimizeApplicationCommand ?? (moMinimizeApplicationCommand = new MvxCommand(OnMinimizeApplicationClicked));
 
-        private void OnMinimizeApplicationCliced()
+        private void OnMinimizeApplicationClicked()
         {
             moOperatingSystemService.MinimizeApplication();
         }

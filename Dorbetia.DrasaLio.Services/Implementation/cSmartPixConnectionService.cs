@@ -11,7 +11,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
     /// <summary>
     /// Builds the XML import file with its CRC and opens the data-management program on it.
     /// </summary>
-    public class CSmartPixConnectionService : ISmartPixConnectionService
+    public class cSmartPixConnectionService : ISmartPixConnectionService
     {
         private ILoggingService moLoggingService;
         private ISettingsService moSettingsService;
@@ -19,7 +19,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         private const string ACSPIX_FILENAME = @"\PenData.xml";
         private const string SMARTPIX_ABSOLUT_FOLDER = "DrasaLioSaveData";
 
-        public CSmartPixConnectionService(ISettingsService poSettingsService, ILoggingService poLoggingService, IOperatingSystemService poOperatingSystemService)
+        public cSmartPixConnectionService(ISettingsService poSettingsService, ILoggingService poLoggingService, IOperatingSystemService poOperatingSystemService)
         {
             moSettingsService = poSettingsService;
             moLoggingService = poLoggingService;
