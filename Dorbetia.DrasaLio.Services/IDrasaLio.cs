@@ -2,7 +2,7 @@ namespace Dorbetia.DrasaLio.Services
 {
     public interface IDrasaLio
     {
-        int ReadACR122ULogEntries(ref string ltDataStream);
+        int ReadACR122ULogEntries(ref string ptDataStream);
 
         int IsNFCPadConnected();
 

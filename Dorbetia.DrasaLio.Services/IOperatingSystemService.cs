@@ -35,7 +35,7 @@ namespace Dorbetia.DrasaLio.Services
 
         string SelectSmartPixExe(string ptDefaultFilePath);
 
-        string GetSavePathFromSPIni(string ltSmartPixSavePath);
+        string GetSavePathFromSPIni(string ptSmartPixExePath);
 
         void MinimizeApplication();
 

@@ -35,7 +35,7 @@ namespace Dorbetia.DrasaLio.Services
 
         void ForceReadout();
 
-        void CheckIfDeleteOutDatedFiles(bool isStarted);
+        void CheckIfDeleteOutDatedFiles(bool pbIsStarted);
 
         void LogTaskCanceledCauseOfUpdate(Exception poEx);
     }

@@ -9,9 +9,9 @@ namespace Dorbetia.DrasaLio.Models.Messages
 	{
 		public bool ErrorAppeared { get; set; }
 
-		public cSmartPixPathNotValidMessage(object sender, bool poErrorAppeared) : base(sender)
+		public cSmartPixPathNotValidMessage(object sender, bool pbErrorAppeared) : base(sender)
 		{
-			ErrorAppeared = poErrorAppeared;
+			ErrorAppeared = pbErrorAppeared;
 		}
 	}
 }

@@ -52,11 +52,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         /// <summary>
         /// Function to call the read function of the dll
         /// </summary>
-        public Int32 ReadACR122ULogEntries(ref string ltDataStream)
+        public Int32 ReadACR122ULogEntries(ref string ptDataStream)
         {
             lock (soLock)
             {
-                Int32 liReturn = readACR122ULogEntries(ref ltDataStream);
+                Int32 liReturn = readACR122ULogEntries(ref ptDataStream);
 
                 // The pause is held inside the lock, so the next native call waits until it ends.
                 Thread.Sleep(500);

@@ -14,7 +14,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         /// <summary>
         /// Pre-filled buffer that gives the native read 20000 characters to write into.
         /// </summary>
-        private string ltDataStream = new string('.', 20000);
+        private string mtDataStream = new string('.', 20000);
 
 
         private Boolean mbPenConnectionStatus;
@@ -35,8 +35,8 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         public Int32 DrasaLioDataReturnValue()
         {
             // Reset before the read, since an earlier read may have shortened the buffer.
-            ltDataStream = new String('.', 20000);
-            return moDrasaLio.ReadACR122ULogEntries(ref ltDataStream);
+            mtDataStream = new String('.', 20000);
+            return moDrasaLio.ReadACR122ULogEntries(ref mtDataStream);
         }
 
         /// <summary>
@@ -47,12 +47,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             byte [] ltDataArray = null;
 
             // Reset before each read so that the native call again gets a full buffer.
-            ltDataStream = new String('.', 20000);
+            mtDataStream = new String('.', 20000);
 
             // A negative return value means the read failed, and null is returned.
-            if (moDrasaLio.ReadACR122ULogEntries(ref ltDataStream) >= 0)
+            if (moDrasaLio.ReadACR122ULogEntries(ref mtDataStream) >= 0)
             {
-                ltDataArray = Encoding.UTF8.GetBytes(ltDataStream);
+                ltDataArray = Encoding.UTF8.GetBytes(mtDataStream);
 
                 Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 

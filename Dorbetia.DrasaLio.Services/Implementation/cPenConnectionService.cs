@@ -45,14 +45,14 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 		public const String PENDATA_FILETYPE = ".enc";
 
-		private String ltZeile;
+		private String mtRecordLine;
 		private Double mdSeconds;
 		private DateTime mdtTS;
 		private DateTime mdtNewestReadoutDateTime;
 		private Double mdAmount;
 		private int mlStatus;
 
-		private Double mdLastReadOutIndex = 0;
+		private int miLastReadOutIndex = 0;
 		private DateTime mdtLastReadOutDateTime;
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 		private const String MESSAGE_ERROR = "String Error";
 
 		private cLoggingMessages.eStatusField mePenErrorMessage = cLoggingMessages.eStatusField.ST_OK;
-        private eInsulinUsageType loInsulintype;
+        private eInsulinUsageType meInsulintype;
 
         /// <summary>
         /// Constructor with the needed services
@@ -274,22 +274,22 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 			{
 				// Record layout: bytes 0–3 RTC, bytes 4–7 relative timestamp (both big-endian),
 				// byte 8 dose, bytes 11–12 status. Bytes 9 and 10 are unused here.
-				ltZeile = ltDrasaLioData.Substring(miPos, 13);
+				mtRecordLine = ltDrasaLioData.Substring(miPos, 13);
 
 				long llRTC = 0;
 				long llRelTS = 0;
 
 				llRTC =
-					Asc(ltZeile.Substring(0, 1), moFileIoEncoding) * 16777216L +
-					Asc(ltZeile.Substring(1, 1), moFileIoEncoding) * 65536L +
-					Asc(ltZeile.Substring(2, 1), moFileIoEncoding) * 256L +
-					Asc(ltZeile.Substring(3, 1), moFileIoEncoding);
+					Asc(mtRecordLine.Substring(0, 1), moFileIoEncoding) * 16777216L +
+					Asc(mtRecordLine.Substring(1, 1), moFileIoEncoding) * 65536L +
+					Asc(mtRecordLine.Substring(2, 1), moFileIoEncoding) * 256L +
+					Asc(mtRecordLine.Substring(3, 1), moFileIoEncoding);
 
 				llRelTS =
-					Asc(ltZeile.Substring(4, 1), moFileIoEncoding) * 16777216L +
-					Asc(ltZeile.Substring(5, 1), moFileIoEncoding) * 65536L +
-					Asc(ltZeile.Substring(6, 1), moFileIoEncoding) * 256L +
-					Asc(ltZeile.Substring(7, 1), moFileIoEncoding);
+					Asc(mtRecordLine.Substring(4, 1), moFileIoEncoding) * 16777216L +
+					Asc(mtRecordLine.Substring(5, 1), moFileIoEncoding) * 65536L +
+					Asc(mtRecordLine.Substring(6, 1), moFileIoEncoding) * 256L +
+					Asc(mtRecordLine.Substring(7, 1), moFileIoEncoding);
 
 				// Entries with a zero RTC or timestamp are counted as invalid and are not dated.
 				if (llRTC > 0 && llRelTS > 0)
@@ -317,9 +317,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 					}
 
 					// The dose byte is in half units. Example: 9 gives 4.5.
-					mdAmount = Asc(ltZeile.Substring(8, 1), moFileIoEncoding) / 2f;
-					mlStatus = Asc(ltZeile.Substring(11, 1), moFileIoEncoding) * 256
-						+ Asc(ltZeile.Substring(12, 1), moFileIoEncoding);
+					mdAmount = Asc(mtRecordLine.Substring(8, 1), moFileIoEncoding) / 2f;
+					mlStatus = Asc(mtRecordLine.Substring(11, 1), moFileIoEncoding) * 256
+						+ Asc(mtRecordLine.Substring(12, 1), moFileIoEncoding);
 
 					if (mdAmount > MAX_INJECTION_AMOUNT || mlStatus > 0)
 					{
@@ -367,7 +367,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 			moLoggingService.LogInfo($"Valid data retrieved from Pen: {(miAmountOfReadOutDataPackets - miAmountInvalidDataPackets).ToString()}");
 
 			// The total count of entries on the pen, not the number of entries parsed.
-			mdLastReadOutIndex = miAmountDatasets;
+			miLastReadOutIndex = miAmountDatasets;
 
 			return new cPenData(mtModel, mtFirmware, mtPenSerialNumber, miAmountDatasets, mdtNewestReadoutDateTime);
 		}
@@ -483,8 +483,8 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             if (moPenData != null && mtPenSerialNumber != null)
             {
-                loInsulintype = cInsulinUsageTypeExtension.AsInsulinTypeEnum(moStorageService.GetLastInsulintype(mtPenSerialNumber, moSettingsService.GetSettingsFromStorage().SmartPixLocation));
-                var loResult = await moDialogService.GetInsulinTypeUsage(mtPenSerialNumber, loInsulintype, moRecordDatas.Count, mePenErrorMessage).ConfigureAwait(false);
+                meInsulintype = cInsulinUsageTypeExtension.AsInsulinTypeEnum(moStorageService.GetLastInsulintype(mtPenSerialNumber, moSettingsService.GetSettingsFromStorage().SmartPixLocation));
+                var loResult = await moDialogService.GetInsulinTypeUsage(mtPenSerialNumber, meInsulintype, moRecordDatas.Count, mePenErrorMessage).ConfigureAwait(false);
 
 				moPenData.LoInsulintype = loResult.Item2;
 				if (!loResult.Item1)
@@ -534,15 +534,14 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 
 
-        public eInsulinUsageType LoInsulintype { get => loInsulintype; set => loInsulintype = value; }
+        public eInsulinUsageType LoInsulintype { get => meInsulintype; set => meInsulintype = value; }
 
         // Interface functions to get LastReadoutIndex and PenDataObject
         public int LastReadoutIndex
 		{
 			get
 			{
-				// The value always holds a whole count, so the cast loses nothing.
-				return (int) mdLastReadOutIndex;
+				return miLastReadOutIndex;
 			}
 		}
 

@@ -8,20 +8,20 @@ namespace Dorbetia.DrasaLio.Services.Implementation
     /// </summary>
     public class cPenData
     {
-        private String ltModel;
-        private String ltFirmwareVersion;
-        private String ltSerialNumber;
-        private Int32 liLastIndex;
-       private DateTime ldtLastReadOutTimestamp;
-        private eInsulinUsageType loInsulintype;
+        private String mtModel;
+        private String mtFirmwareVersion;
+        private String mtSerialNumber;
+        private Int32 miLastIndex;
+       private DateTime mdtLastReadOutTimestamp;
+        private eInsulinUsageType meInsulintype;
 
 
-        public String LtModel { get => ltModel; set => ltModel = value; }
-        public String LtFirmwareVersion { get => ltFirmwareVersion; set => ltFirmwareVersion = value; }
-        public String LtSerialNumber { get => ltSerialNumber; set => ltSerialNumber = value; }
-        public Int32 LiLastIndex { get => liLastIndex; set => liLastIndex = value; }
-        public DateTime LdtLastReadOutTimestamp { get => ldtLastReadOutTimestamp; set => ldtLastReadOutTimestamp = value; }
-        public eInsulinUsageType LoInsulintype { get => loInsulintype; set => loInsulintype = value; }
+        public String LtModel { get => mtModel; set => mtModel = value; }
+        public String LtFirmwareVersion { get => mtFirmwareVersion; set => mtFirmwareVersion = value; }
+        public String LtSerialNumber { get => mtSerialNumber; set => mtSerialNumber = value; }
+        public Int32 LiLastIndex { get => miLastIndex; set => miLastIndex = value; }
+        public DateTime LdtLastReadOutTimestamp { get => mdtLastReadOutTimestamp; set => mdtLastReadOutTimestamp = value; }
+        public eInsulinUsageType LoInsulintype { get => meInsulintype; set => meInsulintype = value; }
 
         /// <summary>
         /// constructor of class cPenData
@@ -31,15 +31,15 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         }
 
 
-        public cPenData(String ptModel, String ptFirmwareVersion, String ptSerialNumber, Int32 piLastIndex, DateTime pdtLastReadOutTimestamp, eInsulinUsageType poInsulintype = eInsulinUsageType.NotSet)
+        public cPenData(String ptModel, String ptFirmwareVersion, String ptSerialNumber, Int32 piLastIndex, DateTime pdtLastReadOutTimestamp, eInsulinUsageType peInsulintype = eInsulinUsageType.NotSet)
         {
-            ltModel = ptModel;
-            ltFirmwareVersion = ptFirmwareVersion;
-            ltSerialNumber = ptSerialNumber;
+            mtModel = ptModel;
+            mtFirmwareVersion = ptFirmwareVersion;
+            mtSerialNumber = ptSerialNumber;
             // ReadOutPen passes the total entry count on the pen here.
-            liLastIndex = piLastIndex;
-            ldtLastReadOutTimestamp = pdtLastReadOutTimestamp;
-            loInsulintype = poInsulintype;
+            miLastIndex = piLastIndex;
+            mdtLastReadOutTimestamp = pdtLastReadOutTimestamp;
+            meInsulintype = peInsulintype;
         }
 
     }

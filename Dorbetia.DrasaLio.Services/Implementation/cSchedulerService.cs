@@ -95,7 +95,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             mbRun = true;
             UpdateAccepted = false;
-            // With isStarted true, old transfer files are removed on every start whatever the last
+            // With pbIsStarted true, old transfer files are removed on every start whatever the last
             // readout time.
             CheckIfDeleteOutDatedFiles(true);
             while (mbRun)
@@ -144,15 +144,15 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                     if (moOperatingSystemService.CheckForValidSmartPixPath(moSettingsService.GetSettingsFromStorage().SmartPixLocation))
                     {
                         // clear "Pen is connected label"
-                        cConnectionStateChangedMessage lostart = new cConnectionStateChangedMessage(this, mbPenConnected, PENDATA_READING, mbPadConnected, true);
-                        moMessenger.Publish(lostart);
+                        cConnectionStateChangedMessage loReadingMessage = new cConnectionStateChangedMessage(this, mbPenConnected, PENDATA_READING, mbPadConnected, true);
+                        moMessenger.Publish(loReadingMessage);
 
                         mcolDrasaLioData = await Task.Run(moPenConnectionService.ReadOutPen).ConfigureAwait(false);
                        
                         cConnectionStateChangedMessage loConnectionStateChangedMessage = new cConnectionStateChangedMessage(this, mbPenConnected, moPenConnectionService.PenSerialNumber, mbPadConnected, false);
                         moMessenger.Publish(loConnectionStateChangedMessage); // clear "Pen is connected label"
                         // Read after ReadOutPen, since the cancel flag is set during the transfer.
-                        bool Cancel = moPenConnectionService.CanceldTransferring;
+                        bool lbCancel = moPenConnectionService.CanceldTransferring;
                         // if readout is successful
                         if (mcolDrasaLioData != null && mcolDrasaLioData.Count > 0)
                         {
@@ -185,12 +185,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                                 SetLocalLastReadOut(DateTime.Now);
                             }
                         }
-                        else if (mcolDrasaLioData == null && !Cancel)
+                        else if (mcolDrasaLioData == null && !lbCancel)
                         {
                             cErrorOccuredMessage loErrorOccuredMessage = new cErrorOccuredMessage(this, cErrorOccuredMessage.eErrorType.PenReadingError);
                             moMessenger.Publish(loErrorOccuredMessage);
                         }
-                        else if(Cancel)
+                        else if(lbCancel)
                         {
                             // Reset here so the next readout is not treated as cancelled.
                             moPenConnectionService.CanceldTransferring = false;
@@ -219,11 +219,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             mbForceReadout = true;
         }
 
-        public void CheckIfDeleteOutDatedFiles(bool isStarted)
+        public void CheckIfDeleteOutDatedFiles(bool pbIsStarted)
         {
             if (moSettingsService.GetSettingsFromStorage().DeleteTransferFilesEnabled == true)
             {
-                if (mdtLastDataReceivedDate == DateTime.MinValue || isStarted)
+                if (mdtLastDataReceivedDate == DateTime.MinValue || pbIsStarted)
                 {
                     DeleteOutdatedFiles();
                 }

@@ -57,16 +57,16 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             {
                 // Used when neither the stored settings nor the default config file has content;
                 // all fields get code defaults.
-                cSettings tmp = new cSettings();                
-                tmp.DeleteTransferFilesEnabled = DEFAULT_DELETE_TRANSFER_FILES_ENABLED;
-                tmp.LoggingLevel = DEFAULT_LOGGING_LEVEL;
-                tmp.SmartPixDataLocation = DEFAULT_SMART_PIX_DATA_LOCATION;
-                tmp.SmartPixLocation = DEFAULT_SMART_PIX_LOCATION;
-                tmp.UpdateInfoURL = UPDATE_INFO_URL;
-                tmp.UserLanguage = GetDefaultCulture();
-                tmp.DNSName = DEFAULT_DNSNAME;
+                cSettings loSettings = new cSettings();                
+                loSettings.DeleteTransferFilesEnabled = DEFAULT_DELETE_TRANSFER_FILES_ENABLED;
+                loSettings.LoggingLevel = DEFAULT_LOGGING_LEVEL;
+                loSettings.SmartPixDataLocation = DEFAULT_SMART_PIX_DATA_LOCATION;
+                loSettings.SmartPixLocation = DEFAULT_SMART_PIX_LOCATION;
+                loSettings.UpdateInfoURL = UPDATE_INFO_URL;
+                loSettings.UserLanguage = GetDefaultCulture();
+                loSettings.DNSName = DEFAULT_DNSNAME;
                 moLoggingService.LogInfo("User-Settings changed to default");
-                return tmp;
+                return loSettings;
             }
         }
 
@@ -92,9 +92,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         {
             string languageCode = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
 
-            foreach (cLocale tmp in moLocalizationService.SupportedLanguages)
+            foreach (cLocale loLocale in moLocalizationService.SupportedLanguages)
             {
-                if (tmp.IsoTwoLetterLanguageName.Equals(languageCode, StringComparison.OrdinalIgnoreCase))
+                if (loLocale.IsoTwoLetterLanguageName.Equals(languageCode, StringComparison.OrdinalIgnoreCase))
                 {
                     return languageCode;
                 }
@@ -142,12 +142,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             string tcSettingsJSON = moStorageService.CreateJSONFile(poSettings);
             // Reads the settings again to get the target folder, so the folder in effect before
             // this save is used, not the one in poSettings.
-            bool lbAsyncLocalSaveSuccessful = moStorageService.SaveJsonDataToLocalPC(tcSettingsJSON, SETTINGS_FILE_NAME, SETTINGS_FILE_TYPE, GetSettingsFromStorage().SmartPixDataLocation);
+            bool lbLocalSaveSuccessful = moStorageService.SaveJsonDataToLocalPC(tcSettingsJSON, SETTINGS_FILE_NAME, SETTINGS_FILE_TYPE, GetSettingsFromStorage().SmartPixDataLocation);
 
             moLoggingService.LogInfo("New User-Settings saved");
             // BooleanEventArgs carries the save result to subscribers.
-            SettingsSaved?.Invoke(this, new Models.DrasaLioEventArgs.BooleanEventArgs() { Value = lbAsyncLocalSaveSuccessful });
-            return lbAsyncLocalSaveSuccessful;
+            SettingsSaved?.Invoke(this, new Models.DrasaLioEventArgs.BooleanEventArgs() { Value = lbLocalSaveSuccessful });
+            return lbLocalSaveSuccessful;
         }
 
 

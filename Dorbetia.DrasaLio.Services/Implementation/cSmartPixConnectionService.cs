@@ -88,9 +88,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 tmXW.WriteAttributeString("Dt", DateTime.Now.ToString("yyyy-MM-dd"));
                 tmXW.WriteAttributeString("ModelNum", poPenData.LtFirmwareVersion);
                 tmXW.WriteAttributeString("SN", poPenData.LtSerialNumber);
-                string cperence = poPenData.LtModel;
-                string lname = CleanInvalidXmlChars(cperence);
-                tmXW.WriteAttributeString("Name", lname);
+                tmXW.WriteAttributeString("Name", CleanInvalidXmlChars(poPenData.LtModel));
                 tmXW.WriteEndElement(); // end Device
 
                 //--- Write RECENTREC element
@@ -207,11 +205,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             {
                 return false;
             }
-            cSettings moSettings = moSettingsService.GetSettingsFromStorage();
+            cSettings loSettings = moSettingsService.GetSettingsFromStorage();
             moLoggingService.LogInfo("Does open SmartPix with file: " + ptFile);
             try
             {
-                moOperatingSystemService.StartSmartPix(ptFile, moSettings.SmartPixLocation);
+                moOperatingSystemService.StartSmartPix(ptFile, loSettings.SmartPixLocation);
                 return true;
             }
             catch (InvalidOperationException ex)

@@ -58,10 +58,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             try
             {
-                cPenData buffer = JsonConvert.DeserializeObject<cPenData>(ptJson);
+                cPenData loPenData = JsonConvert.DeserializeObject<cPenData>(ptJson);
 
-                string penSerialNumber = buffer.LtSerialNumber;
-                DeleteJsonFromLocalDrive(penSerialNumber, PENDATA_FILETYPE, ptSmartPixExePath);
+                DeleteJsonFromLocalDrive(loPenData.LtSerialNumber, PENDATA_FILETYPE, ptSmartPixExePath);
                 return true;
             }
             catch (JsonException ex)

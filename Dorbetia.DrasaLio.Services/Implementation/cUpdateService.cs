@@ -100,7 +100,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 string ltJson;
 
                 //downloading Json File.
-                using (WebClient objClient = new WebClient())
+                using (WebClient loClient = new WebClient())
                 {
                     //check if https server is the expected update server
                     try
@@ -115,7 +115,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
                     try
                     {
-                        ltJson = objClient.DownloadString(moSettings.UpdateInfoURL);
+                        ltJson = loClient.DownloadString(moSettings.UpdateInfoURL);
                     }
                     catch (Exception ex)
                     {
@@ -202,19 +202,19 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         /// This Method is an extension to the Compare Method of the Semver SemVersion class.
         /// This Methods compares two version.
         /// </summary>
-        /// <param name="loFirstVer">The first version which will be compared</param>
-        /// <param name="loSecondVer">The second version which will be compared</param>
-        /// <param name="lcOperator">The operator which defines the relation of the version to itself.</param>
-        /// <param name="loCurrentVersion">The version which will be compared against the other version</param>
+        /// <param name="poFirstVer">The first version which will be compared</param>
+        /// <param name="poSecondVer">The second version which will be compared</param>
+        /// <param name="pcOperator">The operator which defines the relation of the version to itself.</param>
+        /// <param name="poCurrentVersion">The version which will be compared against the other version</param>
         /// <returns>True if the current version lies in the range given by the two versions</returns>
-        private bool InRangeOfVersions(SemVersion loFirstVer, SemVersion loSecondVer, char lcOperator, SemVersion loCurrentVersion)
+        private bool InRangeOfVersions(SemVersion poFirstVer, SemVersion poSecondVer, char pcOperator, SemVersion poCurrentVersion)
         {
-            if (lcOperator == '<')
+            if (pcOperator == '<')
             {
-                if (SemVersion.CompareSortOrder(loFirstVer, loCurrentVersion) == -1)
+                if (SemVersion.CompareSortOrder(poFirstVer, poCurrentVersion) == -1)
                 {
-                    if ((SemVersion.CompareSortOrder(loCurrentVersion, loSecondVer) == 0 && (mbEqualFlag)) ||
-                        SemVersion.CompareSortOrder(loCurrentVersion, loSecondVer) == -1)
+                    if ((SemVersion.CompareSortOrder(poCurrentVersion, poSecondVer) == 0 && (mbEqualFlag)) ||
+                        SemVersion.CompareSortOrder(poCurrentVersion, poSecondVer) == -1)
                     {
                         return true;
                     }
@@ -223,12 +223,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             }
             else
             {
-                if (lcOperator == '>')
+                if (pcOperator == '>')
                 {
-                    if (SemVersion.CompareSortOrder(loSecondVer, loCurrentVersion) == -1)
+                    if (SemVersion.CompareSortOrder(poSecondVer, poCurrentVersion) == -1)
                     {
-                        if ((SemVersion.CompareSortOrder(loCurrentVersion, loFirstVer) == 0 && (mbEqualFlag)) ||
-                            SemVersion.CompareSortOrder(loCurrentVersion, loFirstVer) == -1)
+                        if ((SemVersion.CompareSortOrder(poCurrentVersion, poFirstVer) == 0 && (mbEqualFlag)) ||
+                            SemVersion.CompareSortOrder(poCurrentVersion, poFirstVer) == -1)
                         {
                             return true;
                         }
@@ -383,7 +383,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             {
                 moSettings = moSettingsService.GetSettingsFromStorage();
 
-                using (WebClient objClient = new WebClient())
+                using (WebClient loClient = new WebClient())
                 {
                     try
                     {
@@ -392,11 +392,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                             moLoggingService.LogInfo("Software checked for updates: Found newer version, and update started");
                             string ltMSIPath = moOperatingSystemService.GetLocalTempFolderPath() + DRASALIO_UPDATE_NAME;
 
-                            objClient.DownloadFile(poUpdateInfo.UpdateURL, ltMSIPath);
+                            loClient.DownloadFile(poUpdateInfo.UpdateURL, ltMSIPath);
 
                             string ltMSIPathWithQuotes = '"' + ltMSIPath + '"';
 
-                            var lsProcess = new Process()
+                            var loProcess = new Process()
                             {
                                 StartInfo = new ProcessStartInfo
                                 {
@@ -405,8 +405,8 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                                 }
                             };
 
-                            lsProcess.Start();
-                            lsProcess.Dispose();
+                            loProcess.Start();
+                            loProcess.Dispose();
                         }
                     }
                     catch (Exception ex)

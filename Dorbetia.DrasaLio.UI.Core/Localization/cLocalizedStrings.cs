@@ -22,7 +22,7 @@ namespace Dorbetia.DrasaLio.UI.Core.Localization
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        DrasaLioTranslation LocalizedStringResources = new DrasaLioTranslation();
+        DrasaLioTranslation moLocalizedStringResources = new DrasaLioTranslation();
 
         public DrasaLioTranslation DrasaLioTranslation
         {
@@ -30,7 +30,7 @@ namespace Dorbetia.DrasaLio.UI.Core.Localization
             {
                 // Always returns the same object, so screens pick up a new language only when
                 // OnLanguageChanged raises the event.
-                return LocalizedStringResources;
+                return moLocalizedStringResources;
             }
         }
 

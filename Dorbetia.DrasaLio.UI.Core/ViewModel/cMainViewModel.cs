@@ -26,7 +26,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// This flag is static and private, so only this class changes it. It is cleared while the
         /// settings are unsaved or the SmartPix path is invalid, and set back once both checks pass.
         /// </summary>
-        private static bool IS_NAVIGATION_FROM_SETTINGS_POSSIBLE = true;
+        private static bool mbIsNavigationFromSettingsPossible = true;
 
         private IMvxNavigationService moMvxNavigationService;
         private IOperatingSystemService moOperatingSystemService;
@@ -40,7 +40,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         private ISettingsService moSettingsService;
         private ISchedulerService moSchedulerService;
         private IUpdateService moUpdateService;
-        private Task moDebugTask;
+        private Task moUpdateCheckTask;
         private bool mbValidSmartPixPath;
 
         private eViews meCurrentView;
@@ -181,7 +181,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         private void CheckSettingsOrSmartPixMissing()
         {
             moSchedulerService.StopService();
-            IS_NAVIGATION_FROM_SETTINGS_POSSIBLE = false;
+            mbIsNavigationFromSettingsPossible = false;
 
             cSettings oSettings = moSettingsService.GetSettingsFromStorage();
             if (oSettings.IsSavedByUser)
@@ -227,7 +227,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// </summary>
         private void MoMvxNavigationService_BeforeNavigate(object poSender, IMvxNavigateEventArgs poEventArguments)
         {
-            if (CurrentView == eViews.Settings && !IS_NAVIGATION_FROM_SETTINGS_POSSIBLE)
+            if (CurrentView == eViews.Settings && !mbIsNavigationFromSettingsPossible)
             {
                 poEventArguments.Cancel = true;
                 cSettings oSettings = moSettingsService.GetSettingsFromStorage();
@@ -261,7 +261,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// </summary>
         private void OnConnectionStateChanged(cConnectionStateChangedMessage poConnectionStateMessage)
         {
-            if (IS_NAVIGATION_FROM_SETTINGS_POSSIBLE)
+            if (mbIsNavigationFromSettingsPossible)
             {
                 if (CurrentView != eViews.Status)
                 {
@@ -300,7 +300,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
             }
 
             // Off the UI thread, since the check downloads the update info; silent when there is none.
-            moDebugTask = Task.Run(() => CheckForUpdates(false));
+            moUpdateCheckTask = Task.Run(() => CheckForUpdates(false));
         }
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// </summary>
         private void StartWork()
         {
-            IS_NAVIGATION_FROM_SETTINGS_POSSIBLE = true;
+            mbIsNavigationFromSettingsPossible = true;
             moMvxNavigationService.Navigate<cStatusViewModel>();
             if (!moSchedulerService.Run)
             {
@@ -333,7 +333,7 @@ namespace Dorbetia.DrasaLio.UI.Core.ViewModel
         /// </summary>
         private void MoSettingsService_SettingsSaved(object poSender, EventArgs poEventArgs)
         {
-            if (!IS_NAVIGATION_FROM_SETTINGS_POSSIBLE && poEventArgs is BooleanEventArgs oSaveResult && oSaveResult.Value && AreSettingsValid())
+            if (!mbIsNavigationFromSettingsPossible && poEventArgs is BooleanEventArgs oSaveResult && oSaveResult.Value && AreSettingsValid())
             {
                 StartWork();
             }

@@ -53,7 +53,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Services
 		/// <summary>
 		/// The GUID read from the palist.xml file.
 		/// </summary>
-		private string ltGuid = "";
+		private string mtGuid = "";
 		#endregion  
 
 
@@ -173,13 +173,13 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Services
 		/// In case of an relative file path, the local AppData path is taken as the save path.
 		/// </summary>
 		/// <returns>Returns the smart pix save data path.</returns>
-		public String GetSavePathFromSPIni(string ltSmartPixSavePath)
+		public String GetSavePathFromSPIni(string ptSmartPixExePath)
 		{
-			if (File.Exists(ltSmartPixSavePath))
+			if (File.Exists(ptSmartPixExePath))
 			{
 				// The INI is looked for in the executable's folder. When several *.ini files
 				// exist, only the first one returned is read.
-				var ltPathToIni = new DirectoryInfo(ltSmartPixSavePath).Parent.FullName;
+				var ltPathToIni = new DirectoryInfo(ptSmartPixExePath).Parent.FullName;
 				var ltFilePaths = Directory.GetFiles(ltPathToIni, INI_FILE_ENDING_PATTERN);
 				if (ltFilePaths.Length > 0)
 				{
@@ -262,17 +262,17 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Services
 				if (GetLocalFolderPath().Equals(ltSavePath, System.StringComparison.Ordinal))
 				{
 					var ltPalistFile = new DirectoryInfo(ptSmartPixPath).Parent.FullName + DEFAULT_PALIST_PATH;
-					ltGuid = GetACSPGUID(ltPalistFile);
+					mtGuid = GetACSPGUID(ltPalistFile);
 				}
 				else
 				{
 					// PALIST supplies the leading separator before the file name.
-					ltGuid = GetACSPGUID(ltSavePath + PALIST);
+					mtGuid = GetACSPGUID(ltSavePath + PALIST);
 				}
 
 				// GetACSPGUID strips braces from the stored value, so they appear exactly once
 				// here. A null GUID leaves the braces empty.
-				var ltHmacComputedText = "HMAC_KEY_PREFIX_PLACEHOLDER{" + ltGuid + "}";
+				var ltHmacComputedText = "HMAC_KEY_PREFIX_PLACEHOLDER{" + mtGuid + "}";
 				
 				// The Base64 round trip returns the same bytes, so the key is the UTF-8 encoding
 				// of the text above.
@@ -344,14 +344,14 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Services
 							while (ltXmlReader.MoveToNextAttribute()) 
 								if (ltXmlReader.Name == "Guid")
 								{
-									// This also overwrites the ltGuid field. Braces and quotes are
+									// This also overwrites the mtGuid field. Braces and quotes are
 									// removed, so "{12-ab}" becomes "12-ab".
-									ltGuid = ltXmlReader.Value;
-									ltGuid = ltGuid.Replace("{", "");
-									ltGuid = ltGuid.Replace("}", "");
-									ltGuid = ltGuid.Replace("\"", "");
-									ltGuid = ltGuid.Replace("'", "");
-									return ltGuid;
+									mtGuid = ltXmlReader.Value;
+									mtGuid = mtGuid.Replace("{", "");
+									mtGuid = mtGuid.Replace("}", "");
+									mtGuid = mtGuid.Replace("\"", "");
+									mtGuid = mtGuid.Replace("'", "");
+									return mtGuid;
 								}
 						}
 					}

@@ -87,14 +87,14 @@ namespace Dorbetia.DrasaLio.Tests
 		public volatile bool PadConnected = true, PenConnected;
 		public byte[] Data;
 
-		public int ReadACR122ULogEntries(ref string ltDataStream)
+		public int ReadACR122ULogEntries(ref string ptDataStream)
 		{
 			if (Data == null)
 			{
 				return -1;
 			}
 			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-			ltDataStream = Encoding.GetEncoding(1252).GetString(Data);
+			ptDataStream = Encoding.GetEncoding(1252).GetString(Data);
 			return Data.Length;
 		}
 
