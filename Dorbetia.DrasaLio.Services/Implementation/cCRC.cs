@@ -109,15 +109,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             )
 
         {
-            Int32 liCRC = miInit;
             Int32 liHelp1;
             Int32 liHelp2;
             Int32 liHelp3;
 
-            Int32 liCRCReturn = 0;
-
             // Working register, seeded with the initial value.
-            liCRCReturn = liCRC;
+            Int32 liCRCReturn = miInit;
             for (Int32 liCount = 0; liCount <= piDataLength - 1; liCount++)
             {
                 // Low byte moved to the high byte, i.e. (crc << 8) & 0xFF00. Example: 0x1234 gives
@@ -231,7 +228,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 }
             }
 
-            return (Int32) liReflector;
+            return liReflector;
         }
 
 
@@ -280,7 +277,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 }
             }
 
-            return (Int32) liReflector;
+            return liReflector;
         }
     }
 }

@@ -133,18 +133,16 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             public bool Equals(RecordData other)
             {
-                RecordData item = (RecordData)other;
-
 				return
                     (
 
-                        liRecordIndex == item.liRecordIndex &&
-                        llRTC == item.llRTC &&
-                        llRelTS == item.llRelTS &&
-                        ldSeconds == item.ldSeconds &&
-                        ldtTS == item.ldtTS &&
-                        ldAmount == item.ldAmount &&
-                        llStatus == item.llStatus
+                        liRecordIndex == other.liRecordIndex &&
+                        llRTC == other.llRTC &&
+                        llRelTS == other.llRelTS &&
+                        ldSeconds == other.ldSeconds &&
+                        ldtTS == other.ldtTS &&
+                        ldAmount == other.ldAmount &&
+                        llStatus == other.llStatus
                     );
             }
 
@@ -207,13 +205,12 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 			moFileIoEncoding = Encoding.GetEncoding(1252);
 
-			var encoding = Encoding.UTF8;
-			String ltDrasaLioData = encoding.GetString
+			String ltDrasaLioData = Encoding.UTF8.GetString
 				(
 					Encoding.Convert
 						(
 							moFileIoEncoding,
-							encoding,
+							Encoding.UTF8,
 							pbyDrasaLioInputData
 						)
 				);

@@ -35,7 +35,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             try
             {
                 string buffer = JsonConvert.SerializeObject(poPenData);
-                JObject jsonEncodedData = JObject.Parse(buffer);
+                JObject.Parse(buffer);
                 return buffer;
             }
             catch (JsonException ex)

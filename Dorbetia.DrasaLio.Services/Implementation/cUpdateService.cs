@@ -181,15 +181,13 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                                 }
 
                                 string ltTargetURL = data.SelectToken("configuration.targetUrl")?.ToString();
-                                bool lbBlockResult = ltBlocked.Equals("warning", StringComparison.Ordinal) ? false : true;
+                                bool lbBlockResult = !ltBlocked.Equals("warning", StringComparison.Ordinal);
 
-                                cUpdateInfo result = new cUpdateInfo(
+                                return new cUpdateInfo(
                                     ltServerVersion,
                                     lbBlockResult,
                                     ltMessage,
                                     new Uri(ltTargetURL));
-
-                                return result;
                             }
                         }
                     }
@@ -257,8 +255,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
                 if (SemVersion.TryParse(ptFoundVersion, SemVersionStyles.Any, out SemVersion cloudVersion))
                 {
-                    int miResult = SemVersion.CompareSortOrder(cloudVersion, myVers);
-                    return miResult;
+                    return SemVersion.CompareSortOrder(cloudVersion, myVers);
                 }
 
                 //Test for operator usage like < 1.2.3
@@ -454,7 +451,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         private void CallServerForInfoUpdateURL(Uri poUpdateURL)
         {
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckIfCertificateIsValid);
-            HttpWebResponse webRes = (HttpWebResponse)((HttpWebRequest)WebRequest.Create(poUpdateURL)).GetResponse();
+            ((HttpWebRequest)WebRequest.Create(poUpdateURL)).GetResponse();
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 		/// </summary>
 		public static readonly DependencyProperty EntriesOnPenProperty =
 			DependencyProperty.Register("EntriesOnPen", typeof(int), typeof(TransferringData),
-				new PropertyMetadata((int)0));
+				new PropertyMetadata(0));
 
 		/// <summary>
 		/// Gets or sets the EntriesOnPen property.
@@ -53,7 +53,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 		/// </summary>
 		public static readonly DependencyProperty SerialNumberProperty =
 			DependencyProperty.Register("SerialNumber", typeof(string), typeof(TransferringData),
-				new PropertyMetadata((string)""));
+				new PropertyMetadata(""));
 
 		/// <summary>
 		/// Gets or sets the SerialNumber property.
@@ -102,7 +102,7 @@ namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 		/// </summary>
 		public static readonly DependencyProperty PenErrorProperty =
 			DependencyProperty.Register("PenError", typeof(string), typeof(TransferringData),
-				new PropertyMetadata((string)""));
+				new PropertyMetadata(""));
 
 		/// <summary>
 		/// Gets or sets the PenError property.
