@@ -223,7 +223,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 			miLen = Asc(ltDrasaLioData.Substring(miPos, 1), moFileIoEncoding);
 			mtPenSerialNumber = ltDrasaLioData.Substring(miPos + 1, miLen);
 			mtPenSerialNumber = mtPenSerialNumber.Trim();
-			moLoggingService.LogInfo($"Readout Pen data with SN: {mtPenSerialNumber}");
+			moLoggingService.LogInfo($"{cLoggingMessages.LOGMSG_READOUT_PEN_DATA}{mtPenSerialNumber}");
 			miPos += miLen + 1;
 
 			// This field is read but skipped.
@@ -248,7 +248,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 				Asc(ltDrasaLioData.Substring(miPos + 2, 1), moFileIoEncoding) * 256 +
 				Asc(ltDrasaLioData.Substring(miPos + 3, 1), moFileIoEncoding);
 
-			moLoggingService.LogInfo($"Total amount of data saved on Pen: {miAmountDatasets.ToString()}");
+			moLoggingService.LogInfo($"{cLoggingMessages.LOGMSG_TOTAL_DATA_ON_PEN}{miAmountDatasets.ToString()}");
 			miPos += 4;
 
 			if (mtPenSerialNumber.Length > 0)
@@ -324,7 +324,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 						if (mdAmount > MAX_INJECTION_AMOUNT && mlStatus == 0)
 						{
-							moLoggingService.LogError("The injected dose was bigger than the pens display were able to show");
+							moLoggingService.LogError(cLoggingMessages.ST_BIG_DOSE);
 						}
 						else
 						{
@@ -334,9 +334,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
 							// Only these three status texts are passed on as the blocking pen
 							// error. Other statuses are only logged.
-							if (ltMsg.Equals("The battery is depleted or the pen has been used for more than 5 years. The dose memory will not register further injections") ||
-								ltMsg.Equals("The dose memory is defective and will not register further injections") ||
-								ltMsg.Equals("A dose has been selected or an injection has been initiated, data transfer is not possible"))
+							if (ltMsg.Equals(cLoggingMessages.ST_EXP_END_OF_LIFE) ||
+								ltMsg.Equals(cLoggingMessages.ST_UNRECOVERABLE_ERR) ||
+								ltMsg.Equals(cLoggingMessages.ST_DOSE_IN_PROGRESS))
 							{
 								mePenErrorMessage = (cLoggingMessages.eStatusField)mlStatus;
 							}
@@ -359,9 +359,9 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 				miPos += 13;
 			}
 
-			moLoggingService.LogInfo($"Total data retrieved from Pen: {miAmountOfReadOutDataPackets.ToString()}");
-			moLoggingService.LogInfo($"Invalid data retrieved from Pen: {miAmountInvalidDataPackets.ToString()}");
-			moLoggingService.LogInfo($"Valid data retrieved from Pen: {(miAmountOfReadOutDataPackets - miAmountInvalidDataPackets).ToString()}");
+			moLoggingService.LogInfo($"{cLoggingMessages.LOGMSG_RETRIEVED_TOTAL_DATA}{miAmountOfReadOutDataPackets.ToString()}");
+			moLoggingService.LogInfo($"{cLoggingMessages.LOGMSG_RETRIEVED_INVALID_DATA}{miAmountInvalidDataPackets.ToString()}");
+			moLoggingService.LogInfo($"{cLoggingMessages.LOGMSG_RETRIEVED_VALID_DATA}{(miAmountOfReadOutDataPackets - miAmountInvalidDataPackets).ToString()}");
 
 			// The total count of entries on the pen, not the number of entries parsed.
 			miLastReadOutIndex = miAmountDatasets;

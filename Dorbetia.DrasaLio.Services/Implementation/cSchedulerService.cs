@@ -89,8 +89,8 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         /// <returns></returns>
         public async void StartService()
         {
-            moLoggingService.LogInfo("DrasaLio Plugin Start");
-            moLoggingService.LogInfo("Version: " + moOperatingSystemService.GetVersion());
+            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_PLUGIN_START);
+            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_DRASALIO_VERSION + moOperatingSystemService.GetVersion());
             moLoggingService.LogInfo(UI_FOOTER_LOG);
 
             mbRun = true;
@@ -210,7 +210,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
         public void StopService()
         {
-            moLoggingService.LogInfo("DrasaLio Plugin Exit\n\n");
+            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_PLUGIN_EXIT);
             mbRun = false;
         }
 
@@ -253,7 +253,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
             if (mbPadConnected != mbLastPadConnected)
             {
-                string lsText = mbPadConnected ? "Pad connected" : "Pad disconnected";
+                string lsText = mbPadConnected ? cLoggingMessages.LOGMSG_PAD_CONNECTED : cLoggingMessages.LOGMSG_PAD_DISCONNECTED;
                 moLoggingService.LogInfo(lsText);
             }
 
@@ -261,7 +261,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             {
                 // The serial number is logged only on disconnect, where it is the one from the
                 // last readout.
-                string lsText = mbPenConnected ? "Pen connected" : "Pen disconnected SN: " + moPenConnectionService.PenSerialNumber;
+                string lsText = mbPenConnected ? cLoggingMessages.LOGMSG_PEN_CONNECTED : cLoggingMessages.LOGMSG_PEN_DISCONNECTED + moPenConnectionService.PenSerialNumber;
                 moLoggingService.LogInfo(lsText);
             }
 
@@ -284,7 +284,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 }
                 else
                 {
-                    mtFileLocation = Path.Combine(mtFileLocation, moOperatingSystemService.GetJALDETIA_PEN_SUBFOLDER_PATH() + @"\PenData.xml");
+                    mtFileLocation = Path.Combine(mtFileLocation, moOperatingSystemService.GetJALDETIA_PEN_SUBFOLDER_PATH() + cLoggingMessages.ACSPIX_FILENAME);
                 }
 
                 if (mtFileLocation != null && File.Exists(mtFileLocation))

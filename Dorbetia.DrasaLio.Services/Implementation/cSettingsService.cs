@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using Dorbetia.DrasaLio.Models;
+using Dorbetia.DrasaLio.Models.Messages;
 
 namespace Dorbetia.DrasaLio.Services.Implementation
 {
@@ -65,7 +66,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 loSettings.UpdateInfoURL = UPDATE_INFO_URL;
                 loSettings.UserLanguage = GetDefaultCulture();
                 loSettings.DNSName = DEFAULT_DNSNAME;
-                moLoggingService.LogInfo("User-Settings changed to default");
+                moLoggingService.LogInfo(cLoggingMessages.LOGMSG_SETTINGS_CHANGED_DEFAULT);
                 return loSettings;
             }
         }
@@ -79,7 +80,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             }
             catch (FileNotFoundException ex)
             {
-                moLoggingService.LogDebug("Default Settings FILE not present, using Defaults from Code " + ex.Message);
+                moLoggingService.LogDebug(cLoggingMessages.LOGMSG_DEFAULT_FILE_NOT_PRESENT + ex.Message);
             }
             return string.Empty;
         }
@@ -144,7 +145,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             // this save is used, not the one in poSettings.
             bool lbLocalSaveSuccessful = moStorageService.SaveJsonDataToLocalPC(tcSettingsJSON, SETTINGS_FILE_NAME, SETTINGS_FILE_TYPE, GetSettingsFromStorage().SmartPixDataLocation);
 
-            moLoggingService.LogInfo("New User-Settings saved");
+            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_SETTINGS_CHANGED);
             // BooleanEventArgs carries the save result to subscribers.
             SettingsSaved?.Invoke(this, new Models.DrasaLioEventArgs.BooleanEventArgs() { Value = lbLocalSaveSuccessful });
             return lbLocalSaveSuccessful;

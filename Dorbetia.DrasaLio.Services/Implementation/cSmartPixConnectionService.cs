@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using Dorbetia.DrasaLio.Models;
+using Dorbetia.DrasaLio.Models.Messages;
 
 namespace Dorbetia.DrasaLio.Services.Implementation
 {
@@ -59,7 +60,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             }
             try
             {
-                moLoggingService.LogInfo("Installation Path: " + tcSmartPixLocation);
+                moLoggingService.LogInfo(cLoggingMessages.LOGMSG_SMARTPIX_INSTALL_PATH + tcSmartPixLocation);
                 XmlWriterSettings tmXWSetings = new XmlWriterSettings();
                 tmXWSetings.Encoding = Encoding.UTF8;
                 tmXWSetings.CheckCharacters = true;
@@ -126,7 +127,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
 
                 // Close flushes the file so the read that follows sees the complete document.
                 tmXW.Close();
-                moLoggingService.LogInfo("Total data exported to SmartPix: " + lnCounter);
+                moLoggingService.LogInfo(cLoggingMessages.LOGMSG_EXPORTED_TOTAL_DATA + lnCounter);
 
                 string lctempXml = File.ReadAllText(tcFileLocation);
                 string lcCRCValue = CalculateCRCValue(lctempXml);

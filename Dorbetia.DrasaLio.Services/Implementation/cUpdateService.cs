@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Semver;
 using Dorbetia.DrasaLio.Models;
+using Dorbetia.DrasaLio.Models.Messages;
 using Dorbetia.DrasaLio.Services.Implementation;
 
 /// @page cUpdateServiceFileDescription cUpdateService
@@ -143,11 +144,11 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                 {
                     return result;
                 }
-                moLoggingService.LogInfo("Software checked for updates: Up to date");
+                moLoggingService.LogInfo(cLoggingMessages.LOGMSG_NO_UPDATE_AVAILABLE);
             }
             else
             {
-                moLoggingService.LogInfo("No valid update URL is set");
+                moLoggingService.LogInfo(cLoggingMessages.LOGMSG_INVALID_UPDATE_URL);
             }
 
             return null;
@@ -386,7 +387,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
                     {
                         if (poUpdateInfo.UpdateURL != null)
                         {
-                            moLoggingService.LogInfo("Software checked for updates: Found newer version, and update started");
+                            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_NEW_UPDATE_AVAILABLE_AND_INSTALLED);
                             string ltMSIPath = moOperatingSystemService.GetLocalTempFolderPath() + DRASALIO_UPDATE_NAME;
 
                             loClient.DownloadFile(poUpdateInfo.UpdateURL, ltMSIPath);
@@ -429,7 +430,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
             }
             else
             {
-                moLoggingService.LogError("While updating an unexpected error occures.");
+                moLoggingService.LogError(cLoggingMessages.LOGMSG_UPDATE_ERROR);
             }
         }
 
@@ -440,7 +441,7 @@ namespace Dorbetia.DrasaLio.Services.Implementation
         */
         public void LogUpdateDismissed()
         {
-            moLoggingService.LogInfo("Software checked for updates: Found newer version, dismissed update");
+            moLoggingService.LogInfo(cLoggingMessages.LOGMSG_NEW_UPDATE_AVAILABLE_REMIND_LATER);
         }
 
         /// <summary>
