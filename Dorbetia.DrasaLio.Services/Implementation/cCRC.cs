@@ -4,7 +4,7 @@ using System;
 namespace Dorbetia.DrasaLio.Services.Implementation
 {
     /// <summary>
-    /// This Class is used to calculate the CRC 16 (CCITT) CRC of the SmartPixData received from the plaintiff application
+    /// This Class is used to calculate the CRC 16 (CCITT) CRC of the SmartPixData received from the client application
     /// </summary>
     public class cCRC
     {

@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 namespace Dorbetia.DrasaLio.Services.Implementation
 {
     /// <summary>
-    /// This class is used to encode and decode data which is send to or received from the plaintiff
+    /// This class is used to encode and decode data which is send to or received from the client
     /// </summary>
     public static class cEncryptData
     {

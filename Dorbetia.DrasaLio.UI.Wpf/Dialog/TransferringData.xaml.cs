@@ -7,7 +7,7 @@ using System.Windows;
 namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 {
 	/// <summary>
-	/// TransferringData.xaml 的交互逻辑
+	/// Interaction logic for TransferringData.xaml
 	/// </summary>
 	public partial class TransferringData : Window
 	{

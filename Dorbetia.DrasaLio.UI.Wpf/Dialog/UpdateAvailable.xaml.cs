@@ -3,7 +3,7 @@ using System.Windows;
 namespace Dorbetia.DrasaLio.UI.Wpf.Dialog
 {
 	/// <summary>
-	/// UpdateAvailable.xaml 的交互逻辑
+	/// Interaction logic for UpdateAvailable.xaml
 	/// </summary>
 	public partial class UpdateAvailable : Window
 	{
